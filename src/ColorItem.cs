@@ -46,8 +46,8 @@ namespace MidaRo.QuadaTor
     private int mGreen;
     private int mBlue;
     /// <summary>
-    /// mColor is set only by Uncompress, so after the constructors, Reset or Set it stays default
-    /// until Uncompress runs.
+    /// mColor is set by Compress and Uncompress, so after the constructors, Reset or Set it
+    /// follows Red, Green and Blue.
     /// </summary>
     private Color mColor;
     //------------------------------------------------------------------------
@@ -120,8 +120,8 @@ namespace MidaRo.QuadaTor
       mRed = aRed;
       mGreen = aGreen;
       mBlue = aBlue;
-      // Compress keeps mCompressed in step with the fields, since it is the only part that is
-      // saved to XML.
+      // Compress keeps mCompressed and mColor in step with the fields; mCompressed is the only
+      // part that is saved to XML.
       Compress();
     }
 
@@ -199,6 +199,7 @@ namespace MidaRo.QuadaTor
       // Builds "name:r:g:b", for example "red:255:0:0". A name that contains ':' gives more than
       // four fields when split, and Uncompress then resets the item.
       mCompressed = mName + ":" + mRed + ":" + mGreen + ":" + mBlue;
+      mColor = new Color(mRed, mGreen, mBlue);
     }
 
     public void Uncompress()

@@ -218,7 +218,7 @@ namespace MidaRo.QuadaTor
                 MemoryStream	 xmlStream	     = new MemoryStream();
                 // The whole ColorList, including TheList, is written through its public members.
                 XmlSerializer    xmlserializer  = new XmlSerializer( typeof( ColorList ) ); 
-                XmlTextWriter    xmlwriter      = new XmlTextWriter( xmlStream, Encoding.UTF8 );      
+                XmlTextWriter    xmlwriter      = new XmlTextWriter( xmlStream, new UTF8Encoding( false ) );      
 
                 xmlwriter.Formatting  = System.Xml.Formatting.Indented;
                 xmlwriter.Indentation = 2;
@@ -227,11 +227,9 @@ namespace MidaRo.QuadaTor
 
            
                 // This reads the same MemoryStream back from the writer, so the cast holds. The
-                // bytes written so far include the UTF-8 preamble that XmlTextWriter emits.
+                // encoding above has no UTF-8 preamble, so no byte-order mark is written.
                 xmlStream             = (MemoryStream) xmlwriter.BaseStream;
 
-                // The decoder here does not strip a leading byte-order mark, so the returned
-                // string can begin with U+FEFF.
                 String utfStr = UTF8ByteArrayToString( xmlStream.ToArray() );
             
                 return utfStr;

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -43,6 +42,7 @@ namespace MidaRo.QuadaTor {
         /// All images come from Texture2D object
         /// </summary>
         protected Texture2D mTx;
+        [XmlIgnore]
         public Texture2D Tx { get { return this.mTx; } set { this.mTx = value; } }
 
         /// <summary>
@@ -70,6 +70,7 @@ namespace MidaRo.QuadaTor {
         /// <summary>
         /// Upper left corner of image
         /// </summary>
+        [XmlIgnore]
         public Vector2 UpLeftPoint { get { return (GetUpperLeft()); } set { this.CenterVector2 = new Vector2((int)(value.X + (mScreenArea.Width / 2)), (int)(value.Y + (mScreenArea.Height / 2))); } }
 
         /// <summary>
@@ -143,13 +144,14 @@ namespace MidaRo.QuadaTor {
         /// <param name="aName"></param>
         /// <param name="aSheetName"></param>
         public GmMultiSprite(Vector2 aRefPoint, bool aIsCenter, Texture2D aTx, string aName, string aSheetName) {
-            // aName is not stored; the name is taken from the sheet's FileName in
-            // GmMultiSpriteCommon.
+            // GmMultiSpriteCommon names the sprite after the sheet's FileName, so aName is stored
+            // after it.
             SpriteSheetList sheet = new SpriteSheetList(aSheetName);
             if (sheet.ReadFile(aSheetName) == false) {
                 throw new Exception("Failed to read file '" + aSheetName + "'");
             }
             GmMultiSpriteCommon(aRefPoint, aIsCenter, aTx, sheet);
+            mName = aName;
         }
 
         /// <summary>

@@ -48,6 +48,7 @@ namespace MidaRo.QuadaTor
 			}
 
 		private Texture2D mTx;
+		[XmlIgnore]
 		public Texture2D Tx
 			{
 			get { return mTx; }

@@ -60,7 +60,7 @@ namespace MidaRo.QuadaTor
         {
             // If settings failed to load, logging is turned off, so the settings path and level
             // are never read.
-            if (Settings.ErrorState != Settings.EState.NO_ERROR)
+            if (Settings.ErrorState != Settings.ERROR_STATE.NONE)
             {
                 _basePath = "logs\\";
                 _debugLevel = Log.DEBUG_LEVEL.OFF;

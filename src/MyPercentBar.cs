@@ -126,8 +126,7 @@ namespace MidaRo.QuadaTor
 
 
         /// <summary>
-        /// Copies fields through Set(MyPercentBar), which does not copy mInnerBox or mPercentUsed;
-        /// the copy keeps their default values until they are set.
+        /// Copies all fields, the inner box and the percent included, through Set(MyPercentBar).
         /// </summary>
         public MyPercentBar(MyPercentBar aButton)
         {
@@ -158,6 +157,8 @@ namespace MidaRo.QuadaTor
             mDisabledColor = from.mDisabledColor;
 
             mBorderBox = from.mBorderBox;
+            mInnerBox = from.mInnerBox;
+            mPercentUsed = from.mPercentUsed;
             mUsedBox = from.mUsedBox;
             mRemainBox = from.mRemainBox;
             mIsDisabled = from.mIsDisabled;

@@ -110,28 +110,28 @@ namespace MidaRo.QuadaTor
         /// </summary>
         private Settings()
         {
-            // The assembly folder is cut at the last backslash, so this assumes a Windows path.
+            // The assembly folder is cut at the platform's last directory separator.
             _instanceAvailableRootPaths[0] =
                 Assembly.GetExecutingAssembly().Location.Substring(
-                    0, Assembly.GetExecutingAssembly().Location.LastIndexOf('\\'))
-                    + "\\";
-            _instanceAvailableRootPaths[1] = Path.GetFullPath(".") + "\\";
+                    0, Assembly.GetExecutingAssembly().Location.LastIndexOf(Path.DirectorySeparatorChar))
+                    + Path.DirectorySeparatorChar;
+            _instanceAvailableRootPaths[1] = Path.GetFullPath(".") + Path.DirectorySeparatorChar;
 
 
             // The assembly folder takes priority over the working directory when both hold
             // settings.xml.
             if (File.Exists(Assembly.GetExecutingAssembly().Location.
-                Substring(0, Assembly.GetExecutingAssembly().Location.LastIndexOf('\\'))
-                                                            + "\\settings.xml"))
+                Substring(0, Assembly.GetExecutingAssembly().Location.LastIndexOf(Path.DirectorySeparatorChar))
+                                                            + Path.DirectorySeparatorChar + "settings.xml"))
             {
                 _instanceRootPath = Assembly.GetExecutingAssembly().Location.Substring(
-                    0, Assembly.GetExecutingAssembly().Location.LastIndexOf('\\'))
-                                                                    + "\\";
+                    0, Assembly.GetExecutingAssembly().Location.LastIndexOf(Path.DirectorySeparatorChar))
+                                                                    + Path.DirectorySeparatorChar;
                 return;
             }
-            else if (File.Exists(Path.GetFullPath(".") + "\\settings.xml"))
+            else if (File.Exists(Path.GetFullPath(".") + Path.DirectorySeparatorChar + "settings.xml"))
             {
-                _instanceRootPath = Path.GetFullPath(".") + "\\";
+                _instanceRootPath = Path.GetFullPath(".") + Path.DirectorySeparatorChar;
                 return;
             }
 

@@ -234,9 +234,9 @@ namespace MidaRo.QuadaTor
       {
         MemoryStream m = new MemoryStream();
         XmlSerializer xs = new XmlSerializer(typeof(SpriteSheetList));
-        // Writes to a byte stream with explicit UTF-8 so the declaration says utf-8; a
-        // StringWriter would declare utf-16.
-        XmlTextWriter newWriter = new XmlTextWriter(m, Encoding.UTF8);
+        // Writes to a byte stream with explicit UTF-8 and no byte-order mark, so the declaration
+        // says utf-8 and FromXML reads the string back; a StringWriter would declare utf-16.
+        XmlTextWriter newWriter = new XmlTextWriter(m, new UTF8Encoding(false));
 
         newWriter.Formatting = Formatting.Indented;
         newWriter.Indentation = 2;

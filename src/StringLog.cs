@@ -44,13 +44,13 @@ namespace MidaRo.QuadaTor
             int count = Math.Min(mTheList.Count, mLevelList.Count);
             for (int i = 0; i < count; i++ )
             {
-                // Filtering uses the logger passed in, but output always goes to this class's own
-                // logger at Info, so the recorded level only decides whether a line is kept.
+                // Filtering and output both use the logger passed in, always at Info, so the
+                // recorded level only decides whether a line is kept.
                 if (WithinLoggerLevel(aLogger, mLevelList[i]))
                 {
                     // The level is passed as a format argument; a message with no placeholder does
                     // not show it.
-                    logger.Info(mTheList[i], mLevelList[i]);
+                    aLogger.Info(mTheList[i], mLevelList[i]);
                 }
             }
         }

@@ -171,9 +171,10 @@ namespace MidaRo.QuadaTor
 				{
 				MemoryStream memoryStream = new MemoryStream ();
 				XmlSerializer xs = new XmlSerializer (typeof (TextureList));
-				// The writer emits UTF-8 bytes into the memory stream. The bytes are decoded back
-				// as UTF-8 below so the returned string matches the declared encoding.
-				XmlTextWriter xmlTextWriter = new XmlTextWriter (memoryStream, Encoding.UTF8);
+				// The writer emits UTF-8 bytes with no byte-order mark into the memory stream. The
+				// bytes are decoded back as UTF-8 below so the returned string matches the declared
+				// encoding.
+				XmlTextWriter xmlTextWriter = new XmlTextWriter (memoryStream, new UTF8Encoding (false));
 				xmlTextWriter.Formatting = Formatting.Indented;
 				xmlTextWriter.Indentation = 2;
 				xs.Serialize (xmlTextWriter, this);
@@ -195,8 +196,6 @@ namespace MidaRo.QuadaTor
 		///<summary>Converts the byte array to a string</summary>
 		private static string UTF8ByteArrayToString (Byte[] characters)
 			{
-			// This UTF8Encoding is built with default settings, so a byte order mark written by
-			// the writer above is decoded as a leading U+FEFF character in the string.
 			UTF8Encoding encoding = new UTF8Encoding ();
 			string constructedString = encoding.GetString (characters);
 			return (constructedString);
