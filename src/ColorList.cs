@@ -284,7 +284,7 @@ namespace MidaRo.QuadaTor
         {
 	        try
             {
-                StreamWriter outputFile = new System.IO.StreamWriter( fileName );
+                using StreamWriter outputFile = new System.IO.StreamWriter( fileName );
 
                 // Compression changes the items in this list itself, and they stay compressed
                 // after the write. Callers that keep using the list may need Uncompress.
@@ -295,8 +295,8 @@ namespace MidaRo.QuadaTor
 		
                 String  xml = ToXML();
 
-                // If ToXML throws, outputFile is never closed, and the file may be left open and
-                // empty.
+                // If ToXML throws, outputFile is closed at the end of the block, and the file is
+                // left empty.
                 outputFile.Write( xml );
 
                 outputFile.Close();

@@ -424,9 +424,10 @@ namespace MidaRo.QuadaTor {
         /// </summary>
         public void IncrIdx() {
             if (mSheet == null) { return; }               // makes no sense to be here
-            // Wrap-around to the first image is left to SpriteSheetList; the screen area is not
-            // resized here.
+            // Wrap-around to the first image is left to SpriteSheetList; images may differ in
+            // size, so the area is recomputed around the unchanged center, as in ChangeSheetIdx.
             mSheet.IncrIdx();                   // SpriteSheetList
+            MoveScreenArea(mCenterVector2);
         }
 
         /// <summary>
@@ -561,11 +562,11 @@ namespace MidaRo.QuadaTor {
             Rectangle lSrcRect;
             if (mSheet != null && aIdx >= 0 && aIdx < mSheet.GetCount()) { lSrcRect = mSheet.GetItem(aIdx).Rect; }
             else { lSrcRect = new Rectangle(0, 0, 10, 10); }
-            // The origin is given in source-texture pixels but computed from the scaled screen
-            // size, so for scales other than 1 the pivot lies away from the image center. The
-            // screen rectangle's X,Y is where that origin lands.
-            aSpriteBatch.Draw(mTx, new Rectangle(mScreenArea.X, mScreenArea.Y, mScreenArea.Width * aScale, mScreenArea.Height * aScale), lSrcRect, Color.White
-                    , aRotation, new Vector2(mScreenArea.Width * aScale / 2, mScreenArea.Height * aScale / 2)
+            // The origin is the center of the source image, in source-texture pixels, and the
+            // screen rectangle's X,Y is where that origin lands: the screen area's center, so the
+            // image turns and stretches about its center.
+            aSpriteBatch.Draw(mTx, new Rectangle(mScreenArea.Center.X, mScreenArea.Center.Y, mScreenArea.Width * aScale, mScreenArea.Height * aScale), lSrcRect, Color.White
+                    , aRotation, new Vector2(lSrcRect.Width / 2, lSrcRect.Height / 2)
                     , SpriteEffects.None, 0);
         }
     }

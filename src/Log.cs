@@ -70,7 +70,15 @@ namespace MidaRo.QuadaTor
                 _basePath = Settings.Logging.Path;
                 _debugLevel = ConvertLoggingLevelToEnum(Settings.Logging.Level);
             }
-            RecycleFile();
+            // A log file that cannot be renamed, for example one held open by another running
+            // instance, is kept and appended to, so the type still loads.
+            try
+            {
+                RecycleFile();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -103,13 +111,13 @@ namespace MidaRo.QuadaTor
                 if (_debugLevel != Log.DEBUG_LEVEL.OFF)
                 {
                     // The first write of the run puts a banner in the default file. The requested
-                    // file name is saved because that WriteLine resets _fileName to the default
-                    // file afterwards. Clearing the flag first stops the nested call from
-                    // recursing.
+                    // file name is saved and restored around that WriteLine. Clearing the flag
+                    // first stops the nested call from recursing.
                     if (_isNewExecution)
                     {
                         string tempFileName = _fileName;
                         _isNewExecution = false;
+                        _fileName = Log.FILE_NAME;
                         WriteLine("BEGIN NEW BINARY EXECUTION");
                         _fileName = tempFileName;
                         // Everything after the banner is indented one tab more than it.
@@ -140,15 +148,22 @@ namespace MidaRo.QuadaTor
             }
             catch (Exception ex)
             {
-                // If there's a problem, just log to windows events...
-                EventLog evLog = new EventLog();
-                String source = "MyLogs";
-                if (!EventLog.SourceExists(source))
+                // If there's a problem, just log to windows events. Where that fails too (no rights
+                // to create the source, or no event log on this platform) the message is dropped.
+                try
                 {
-                    EventLog.CreateEventSource(source, "Application");
+                    EventLog evLog = new EventLog();
+                    String source = "MyLogs";
+                    if (!EventLog.SourceExists(source))
+                    {
+                        EventLog.CreateEventSource(source, "Application");
+                    }
+                    evLog.Source = source;
+                    evLog.WriteEntry("Log.Write threw exception " + ex + ", debugText='" + debugText + "'", EventLogEntryType.Error);
                 }
-                evLog.Source = source;
-                evLog.WriteEntry("Log.Write threw exception " + ex + ", debugText='" + debugText + "'", EventLogEntryType.Error);
+                catch (Exception)
+                {
+                }
             }
         }
 
@@ -163,6 +178,7 @@ namespace MidaRo.QuadaTor
             if (fileName != null)
                 _fileName = fileName;
             Log.Write(debugText, debugLevel);
+            _fileName = Log.FILE_NAME;
         }
 
         public static void Write(string debugText, string fileName)
@@ -170,6 +186,7 @@ namespace MidaRo.QuadaTor
             if (fileName != null)
                 _fileName = fileName;
             Log.Write(debugText);
+            _fileName = Log.FILE_NAME;
         }
 
         public static void WriteLine(string debugText)
@@ -189,6 +206,7 @@ namespace MidaRo.QuadaTor
             if (fileName != null)
                 _fileName = fileName;
             Log.WriteLine(debugText, debugLevel);
+            _fileName = Log.FILE_NAME;
         }
 
         public static void WriteLine(string debugText, string fileName)
@@ -196,6 +214,7 @@ namespace MidaRo.QuadaTor
             if (fileName != null)
                 _fileName = fileName;
             Log.WriteLine(debugText);
+            _fileName = Log.FILE_NAME;
         }
 
         public static void Indent()

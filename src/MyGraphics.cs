@@ -301,14 +301,29 @@ namespace MidaRo.QuadaTor
         }
 
         /// <summary>
-        /// Creates a new 1x1 texture on every call and stretches it to aLen by 1 pixels. It rotates
-        /// about the start point (aX, aY).
+        /// A shared white 1x1 texture, tinted to the colour at each draw, so the line and rectangle
+        /// helpers make no texture per call. It is made again for another GraphicsDevice.
+        /// </summary>
+        private static Texture2D mWhitePixel;
+
+        private static Texture2D WhitePixel(GraphicsDevice aDevice)
+        {
+            if (mWhitePixel == null || mWhitePixel.IsDisposed || mWhitePixel.GraphicsDevice != aDevice)
+            {
+                mWhitePixel = new Texture2D(aDevice, 1, 1);
+                mWhitePixel.SetData<Color>(new Color[] { Color.White });
+            }
+            return mWhitePixel;
+        }
+
+        /// <summary>
+        /// Stretches the shared 1x1 texture to aLen by 1 pixels. It rotates about the start point
+        /// (aX, aY).
         /// </summary>
         public static void DrawAngledLine(SpriteBatch aSpriteBatch, Color aColor, int aX, int aY, int aLen, float aRotation)
         {
-            Texture2D tx = new Texture2D(aSpriteBatch.GraphicsDevice, 1, 1);
-            tx.SetData<Color>(new Color[] { aColor });
-            aSpriteBatch.Draw(tx, new Rectangle((int)aX, (int)aY, (int)aLen, (int)1), new Rectangle?(), Color.White, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
+            Texture2D tx = WhitePixel(aSpriteBatch.GraphicsDevice);
+            aSpriteBatch.Draw(tx, new Rectangle((int)aX, (int)aY, (int)aLen, (int)1), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
         }
 
         /// <summary>
@@ -318,12 +333,11 @@ namespace MidaRo.QuadaTor
         public static void DrawRectangle(SpriteBatch aSpriteBatch, Color aColor, 
             int aX, int aY, int aWidth, int aHeight, int aThickness, float aRotation)
         {
-            Texture2D tx = new Texture2D(aSpriteBatch.GraphicsDevice, 1, 1);
-            tx.SetData<Color>(new Color[] { aColor });
-            aSpriteBatch.Draw(tx, new Rectangle(aX, aY, aWidth, aThickness), new Rectangle?(), Color.White, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
-            aSpriteBatch.Draw(tx, new Rectangle(aX, aY, aThickness, aHeight), new Rectangle?(), Color.White, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
-            aSpriteBatch.Draw(tx, new Rectangle(aX+aWidth-aThickness, aY, aThickness, aHeight), new Rectangle?(), Color.White, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
-            aSpriteBatch.Draw(tx, new Rectangle(aX, aY + aHeight - aThickness, aWidth, aThickness), new Rectangle?(), Color.White, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
+            Texture2D tx = WhitePixel(aSpriteBatch.GraphicsDevice);
+            aSpriteBatch.Draw(tx, new Rectangle(aX, aY, aWidth, aThickness), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
+            aSpriteBatch.Draw(tx, new Rectangle(aX, aY, aThickness, aHeight), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
+            aSpriteBatch.Draw(tx, new Rectangle(aX+aWidth-aThickness, aY, aThickness, aHeight), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
+            aSpriteBatch.Draw(tx, new Rectangle(aX, aY + aHeight - aThickness, aWidth, aThickness), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
         }
 
         public static Texture2D ColorToTexture(SpriteBatch aSpriteBatch, Color aColor)

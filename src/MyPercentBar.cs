@@ -134,8 +134,8 @@ namespace MidaRo.QuadaTor
         }
 
         /// <summary>
-        /// Leaves mInnerBox and mPercentUsed untouched; the constructor overwrites both boxes
-        /// through SetUsedRemaining.
+        /// Leaves mPercentUsed untouched. The inner box is the default border's with the default
+        /// insets 5 and 2; the other constructor overwrites the boxes through SetUsedRemaining.
         /// </summary>
         public void Reset()
         {
@@ -144,8 +144,9 @@ namespace MidaRo.QuadaTor
             mRemainColor = null;
             mDisabledColor = null;
             mBorderBox = new Rectangle(10, 20, 300, 50);
-            mUsedBox = new Rectangle(20, 16, 290, 46);
-            mRemainBox = new Rectangle(20, 16, 290, 46);
+            mInnerBox = new Rectangle(15, 22, 290, 46);
+            mUsedBox = new Rectangle(15, 22, 290, 46);
+            mRemainBox = new Rectangle(15, 22, 290, 46);
             mIsDisabled = false;
         }
 

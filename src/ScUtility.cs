@@ -88,8 +88,7 @@ namespace MidaRo.QuadaTor
         }
         
         /// <summary>
-        /// Error always passes, whatever the logger's configuration; Fatal, Off or any other level
-        /// always returns false.
+        /// Answers whether aLogger writes at aLevel; Off or any other level always returns false.
         /// </summary>
         public static bool WithinLoggerLevel(NLog.Logger aLogger, NLog.LogLevel aLevel)
         {
@@ -109,7 +108,11 @@ namespace MidaRo.QuadaTor
             {
                 return true;
             }
-            if (aLevel == NLog.LogLevel.Error)
+            if (aLevel == NLog.LogLevel.Error && aLogger.IsErrorEnabled)
+            {
+                return true;
+            }
+            if (aLevel == NLog.LogLevel.Fatal && aLogger.IsFatalEnabled)
             {
                 return true;
             }

@@ -152,7 +152,7 @@ namespace MidaRo.QuadaTor
             try
             {
                 XmlSerializer xmlSerial = new XmlSerializer(_instance.GetType());
-                TextReader textReader = new StreamReader(_instance.InstanceRootPath + "settings.xml");
+                using TextReader textReader = new StreamReader(_instance.InstanceRootPath + "settings.xml");
                 // The XmlIgnore fields (root path, available paths, error state) are refilled by
                 // that private constructor rather than read from the file. So the replacement
                 // instance still knows its folder.
@@ -161,6 +161,10 @@ namespace MidaRo.QuadaTor
             }
             catch
             {
+                // A settings.xml that is there but cannot be read is reported, so Log turns off
+                // instead of using empty settings.
+                if (_instance.InstanceErrorState == ERROR_STATE.NONE)
+                    _instance.InstanceErrorState = ERROR_STATE.UNKOWN_ERROR;
             }
 
         }

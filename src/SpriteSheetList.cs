@@ -110,8 +110,7 @@ namespace MidaRo.QuadaTor
     // get item at index
     public SpriteSheetItem GetItem(int idx)
     {
-      // Only the upper bound is checked, so a negative idx throws from the list indexer.
-      if (idx >= mTheList.Count)
+      if (idx < 0 || idx >= mTheList.Count)
       {
         return null;
       }
@@ -292,9 +291,9 @@ namespace MidaRo.QuadaTor
     {
       try
       {
-        // Overwrites an existing file. If ToXML throws, the writer stays open until it is
-        // collected.
-        System.IO.StreamWriter write = new System.IO.StreamWriter(fileName);
+        // Overwrites an existing file. The writer is closed at the end of the block, also when
+        // ToXML throws.
+        using System.IO.StreamWriter write = new System.IO.StreamWriter(fileName);
         String xml = ToXML();
         write.Write(xml);
         write.Close();

@@ -73,7 +73,11 @@ namespace MidaRo.QuadaTor
             {
                 return true;
             }
-            if (aLevel == NLog.LogLevel.Error)
+            if (aLevel == NLog.LogLevel.Error && aLogger.IsErrorEnabled)
+            {
+                return true;
+            }
+            if (aLevel == NLog.LogLevel.Fatal && aLogger.IsFatalEnabled)
             {
                 return true;
             }

@@ -31,7 +31,6 @@ namespace MidaRo.QuadaTor
     //------------------------------------------------------------------------
     // public accessors and data manipulation
     //------------------------------------------------------------------------
-    [XmlIgnore]
     public String ContentName
     {
       get {return mContentName;}
@@ -148,8 +147,7 @@ namespace MidaRo.QuadaTor
     }
 
     /// <summary>
-    /// ContentName and TextureValue are XmlIgnore and the fields are private, so the XML carries
-    /// none of this item's data.
+    /// Only ContentName is written; the texture is XmlIgnore and is loaded again by name.
     /// </summary>
     public String ToXML()
     {

@@ -239,9 +239,9 @@ namespace MidaRo.QuadaTor
 			{
 			try
 				{
-				// This overwrites any existing file. If ToXML throws, the writer is never closed,
-				// and the method returns false.
-				StreamWriter streamWriter = new StreamWriter (fileName);
+				// This overwrites any existing file. If ToXML throws, the writer is closed at the
+				// end of the block, and the method returns false.
+				using StreamWriter streamWriter = new StreamWriter (fileName);
 				string xml = ToXML ();
 				streamWriter.Write (xml);
 				streamWriter.Close ();
@@ -423,9 +423,10 @@ namespace MidaRo.QuadaTor
 			if (aLevel == LogLevel.Warn && aLogger.IsWarnEnabled)
 				return true;
 
-			// Error is reported as enabled without asking the logger. Fatal and any other level
-			// always give false.
-			if (aLevel == LogLevel.Error)
+			if (aLevel == LogLevel.Error && aLogger.IsErrorEnabled)
+				return true;
+
+			if (aLevel == LogLevel.Fatal && aLogger.IsFatalEnabled)
 				return true;
 
 			return false;

@@ -43,6 +43,12 @@ namespace MidaRo.QuadaTor.Tests
             copy.HandleMouseClick(160, 30);
             Assert.Equal(50, copy.PercentUsed);
 
+            // The default bar has the same border and insets.
+            MyPercentBar plain = new MyPercentBar();
+            plain.HandleMouseClick(160, 30);
+            Assert.Equal(50, plain.PercentUsed);
+            Assert.Contains("UsedBox={X:15 Y:22 Width:145 Height:46}", plain.ToString());
+
             Assert.True(bar.LocInPercentBox(100, 30));
             Assert.False(bar.LocInPercentBox(100, 71));
             bar.IsDisabled = true;

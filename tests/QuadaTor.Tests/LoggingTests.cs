@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Loader;
 using NLog;
 using NLog.Config;
 using NLog.Targets;
@@ -37,6 +38,21 @@ namespace MidaRo.QuadaTor.Tests
         }
 
         [Fact]
+        public void SettingsReportAFileThatCannotBeRead()
+        {
+            // A copy of the library in its own folder and load context runs the static
+            // constructor again, against a broken settings.xml beside it.
+            string dir = Path.Combine(Path.GetTempPath(), "quadator-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            File.Copy(typeof(Settings).Assembly.Location, Path.Combine(dir, "QuadaTor.dll"));
+            File.WriteAllText(Path.Combine(dir, "settings.xml"), "<Settings><LogPath>logs/</LogPath><Logg");
+            AssemblyLoadContext context = new AssemblyLoadContext("settings", true);
+            Type settings = context.LoadFromAssemblyPath(Path.Combine(dir, "QuadaTor.dll")).GetType(typeof(Settings).FullName);
+            Assert.Equal("UNKOWN_ERROR", settings.GetProperty("ErrorState").GetValue(null).ToString());
+            context.Unload();
+        }
+
+        [Fact]
         public void LogWritesStampedIndentedLinesToTheLogFile()
         {
             string text = "line " + Guid.NewGuid();
@@ -66,12 +82,20 @@ namespace MidaRo.QuadaTor.Tests
                 Log.WriteLine("terse " + text, Log.DEBUG_LEVEL.TERSE);
                 Log.WriteLine("other " + text, "other.txt");
                 Log.WriteLine("after " + text);
+                Log.WriteLine("filtered " + text, Log.DEBUG_LEVEL.VERBOSE, "other.txt");
+                Log.WriteLine("after filtered " + text);
                 Log.DebugLevel = Log.DEBUG_LEVEL.OFF;
-                Log.WriteLine("off " + text);
+                Log.WriteLine("off " + text, "other.txt");
+                Log.DebugLevel = Log.DEBUG_LEVEL.MODERATE;
+                Log.WriteLine("after off " + text);
+                // A write that fails (the folder lies under a file) is dropped, not thrown.
+                Log.BasePath = Path.GetTempFileName() + "/logs/";
+                Log.WriteLine("lost " + text);
             }
             finally
             {
                 Log.DebugLevel = Log.DEBUG_LEVEL.VERBOSE;
+                Log.BasePath = Settings.Logging.Path;
             }
 
             string log = File.ReadAllText(Settings.Logging.Path + "log.txt");
@@ -82,7 +106,10 @@ namespace MidaRo.QuadaTor.Tests
             Assert.Contains("other " + text, other);
             Assert.DoesNotContain("other " + text, log);
             Assert.Contains("after " + text, log);
-            Assert.DoesNotContain("off " + text, log + other);
+            Assert.Contains("after filtered " + text, log);
+            Assert.Contains("after off " + text, log);
+            Assert.DoesNotContain("\toff " + text, log + other);
+            Assert.DoesNotContain("filtered " + text, other);
         }
 
         [Fact]
@@ -93,11 +120,13 @@ namespace MidaRo.QuadaTor.Tests
             log.Record("kept info", LogLevel.Info);
             log.Record("dropped debug", LogLevel.Debug);
             log.Record("kept error", LogLevel.Error);
+            log.Record("kept fatal", LogLevel.Fatal);
             log.Write(LogManager.GetLogger("caller"));
 
-            Assert.Equal(2, target.Logs.Count);
+            Assert.Equal(3, target.Logs.Count);
             Assert.Matches(@"^caller\|Info\| - \d\d:\d\d\.\d{3}\] kept info$", target.Logs[0]);
             Assert.EndsWith("] kept error", target.Logs[1]);
+            Assert.EndsWith("] kept fatal", target.Logs[2]);
         }
 
         [Fact]

@@ -136,6 +136,13 @@ namespace MidaRo.QuadaTor.Tests
 
             px = mGfx.Render(200, 100, b => sprite.DrawClipped(b, new Rectangle(150, 0, 10, 10), 0));
             Assert.All(px, c => Assert.Equal(Color.Transparent, c));
+
+            // Stretched twice about the centre (100,50): 60x40 from (70,30).
+            px = mGfx.Render(200, 100, b => sprite.RotateStretchDraw(b, 0f, 2));
+            Assert.Equal(Color.Red, At(px, 70, 30));
+            Assert.Equal(Color.Red, At(px, 129, 69));
+            Assert.Equal(Color.Transparent, At(px, 69, 30));
+            Assert.Equal(Color.Transparent, At(px, 130, 69));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -80,6 +81,7 @@ namespace MidaRo.QuadaTor.Tests
             Assert.Equal(2, hero.TextureValue.Height);
             Assert.All(Pixels(hero.TextureValue), c => Assert.Equal(Color.Orange, c));
             Assert.Same(hero.TextureValue, new TextureItem(hero).TextureValue);
+            Assert.Equal("hero", new TextureItem().FromXML(hero.ToXML()).ContentName);
 
             Assert.Same(fallback, new TextureItem(content, "tx", "missing", fallback).TextureValue);
             Assert.Same(fallback, new TextureItem(null, "tx", "", fallback).TextureValue);
@@ -154,6 +156,28 @@ namespace MidaRo.QuadaTor.Tests
             Assert.Equal(4000, wide.Width);
             Assert.Equal(2, wide.Height);
             Assert.All(Pixels(wide), c => Assert.Equal(Color.Olive, c));
+        }
+
+        [Fact]
+        public void RectangleAndLineDrawInTheirColourWithoutANewTextureEachCall()
+        {
+            List<WeakReference> resources = (List<WeakReference>)typeof(GraphicsDevice)
+                .GetField("_resources", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mGfx.Device);
+            int made = -1;
+            Color[] px = mGfx.Render(40, 20, b =>
+            {
+                MyGraphics.DrawRectangle(b, Color.Red, 2, 2, 10, 8, 2, 0f);
+                int before = resources.Count;
+                MyGraphics.DrawAngledLine(b, Color.Blue, 20, 5, 10, 0f);
+                MyGraphics.DrawRectangle(b, Color.Red, 2, 2, 10, 8, 2, 0f);
+                made = resources.Count - before;
+            });
+            Assert.Equal(0, made);
+            Assert.Equal(Color.Red, GraphicsFixture.At(px, 40, 2, 2));
+            Assert.Equal(Color.Red, GraphicsFixture.At(px, 40, 11, 9));
+            Assert.Equal(Color.Transparent, GraphicsFixture.At(px, 40, 4, 4));
+            Assert.Equal(Color.Blue, GraphicsFixture.At(px, 40, 29, 5));
+            Assert.Equal(Color.Transparent, GraphicsFixture.At(px, 40, 30, 5));
         }
 
         static Image HalfRedHalfBlue()
