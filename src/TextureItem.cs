@@ -147,7 +147,7 @@ namespace MidaRo.QuadaTor
     }
 
     /// <summary>
-    /// Only ContentName is written; the texture is XmlIgnore and is loaded again by name.
+    /// Only ContentName is written; the texture is XmlIgnore.
     /// </summary>
     public String ToXML()
     {
