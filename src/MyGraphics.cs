@@ -308,7 +308,7 @@ namespace MidaRo.QuadaTor
 
         private static Texture2D WhitePixel(GraphicsDevice aDevice)
         {
-            if (mWhitePixel == null || mWhitePixel.IsDisposed || mWhitePixel.GraphicsDevice != aDevice)
+            if (mWhitePixel == null || mWhitePixel.GraphicsDevice != aDevice)
             {
                 mWhitePixel = new Texture2D(aDevice, 1, 1);
                 mWhitePixel.SetData<Color>(new Color[] { Color.White });

@@ -164,7 +164,9 @@ namespace MidaRo.QuadaTor
                 // A settings.xml that is there but cannot be read is reported, so Log turns off
                 // instead of using empty settings.
                 if (_instance.InstanceErrorState == ERROR_STATE.NONE)
+                {
                     _instance.InstanceErrorState = ERROR_STATE.UNKOWN_ERROR;
+                }
             }
 
         }
