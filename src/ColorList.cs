@@ -284,8 +284,6 @@ namespace MidaRo.QuadaTor
         {
 	        try
             {
-                using StreamWriter outputFile = new System.IO.StreamWriter( fileName );
-
                 // Compression changes the items in this list itself, and they stay compressed
                 // after the write. Callers that keep using the list may need Uncompress.
                 for ( int idx = 0; idx < this.mTheList.Count(); idx++ )
@@ -295,8 +293,9 @@ namespace MidaRo.QuadaTor
 		
                 String  xml = ToXML();
 
-                // If ToXML throws, outputFile is closed at the end of the block, and the file is
-                // left empty.
+                // The file is opened only after ToXML has succeeded, so a failed write leaves it
+                // as it was; outputFile is closed at the end of the block.
+                using StreamWriter outputFile = new System.IO.StreamWriter( fileName );
                 outputFile.Write( xml );
 
                 outputFile.Close();

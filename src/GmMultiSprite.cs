@@ -354,7 +354,7 @@ namespace MidaRo.QuadaTor {
         public virtual void LogitOld(string indent, string hdr, NLog.LogLevel lvl) {
             string lTx = "null"; if (mTx != null) { lTx = "<set>"; }
             string lSheet = "null"; if (mSheet != null) { lSheet = "(" + mSheet.GetCount() + ")"; }
-            logger.Info(indent + hdr + " ScreenArea=" + mScreenArea + ", CenterPoint=" + mCenterVector2 + ", Tx=" + lTx + ", Sheet=" + lSheet + "(idx " + CurIdx + "), Name='" + mName + "'", lvl);
+            logger.Log(lvl, indent + hdr + " ScreenArea=" + mScreenArea + ", CenterPoint=" + mCenterVector2 + ", Tx=" + lTx + ", Sheet=" + lSheet + "(idx " + CurIdx + "), Name='" + mName + "'");
         }
 
         public virtual void Logit(NLog.LogLevel aLevel, string indent, string hdr) {

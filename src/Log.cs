@@ -152,7 +152,7 @@ namespace MidaRo.QuadaTor
                 // to create the source, or no event log on this platform) the message is dropped.
                 try
                 {
-                    EventLog evLog = new EventLog();
+                    using EventLog evLog = new EventLog();
                     String source = "MyLogs";
                     if (!EventLog.SourceExists(source))
                     {

@@ -137,7 +137,7 @@ namespace MidaRo.QuadaTor
 
         public static Image cropImage(Image img, System.Drawing.Rectangle cropArea)
         {
-            Bitmap bmpImage = new Bitmap(img);
+            using Bitmap bmpImage = new Bitmap(img);
             Bitmap bmpCrop = bmpImage.Clone(cropArea, bmpImage.PixelFormat);
             return (Image)(bmpCrop);
         }

@@ -291,10 +291,10 @@ namespace MidaRo.QuadaTor
     {
       try
       {
-        // Overwrites an existing file. The writer is closed at the end of the block, also when
-        // ToXML throws.
-        using System.IO.StreamWriter write = new System.IO.StreamWriter(fileName);
+        // Overwrites an existing file. The file is opened only after ToXML has succeeded, so a
+        // failed write leaves it as it was; the writer is closed at the end of the block.
         String xml = ToXML();
+        using System.IO.StreamWriter write = new System.IO.StreamWriter(fileName);
         write.Write(xml);
         write.Close();
       }

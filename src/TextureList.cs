@@ -239,10 +239,10 @@ namespace MidaRo.QuadaTor
 			{
 			try
 				{
-				// This overwrites any existing file. If ToXML throws, the writer is closed at the
-				// end of the block, and the method returns false.
-				using StreamWriter streamWriter = new StreamWriter (fileName);
+				// This overwrites any existing file. The file is opened only after ToXML has
+				// succeeded, so a failed write leaves it as it was, and the method returns false.
 				string xml = ToXML ();
+				using StreamWriter streamWriter = new StreamWriter (fileName);
 				streamWriter.Write (xml);
 				streamWriter.Close ();
 				} 
