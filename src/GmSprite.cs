@@ -7,10 +7,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using NLog;
-using Convert = System.Convert;
-using String = System.String;
-using SkRectangle = Microsoft.Xna.Framework.Rectangle;
-using SkPoint = Microsoft.Xna.Framework.Point;
 
 namespace MidaRo.QuadaTor
 	{
@@ -42,9 +38,9 @@ namespace MidaRo.QuadaTor
 			}
 
 		/// <summary>Center as an integer point.</summary>
-		public SkPoint CenterPoint
+		public Point CenterPoint
 			{
-			get { return new SkPoint ((int)mCenterVector2.X, (int)mCenterVector2.Y); }
+			get { return new Point ((int)mCenterVector2.X, (int)mCenterVector2.Y); }
 			}
 
 		private Texture2D mTx;
