@@ -139,7 +139,7 @@ namespace MidaRo.QuadaTor
         {
             using Bitmap bmpImage = new Bitmap(img);
             Bitmap bmpCrop = bmpImage.Clone(cropArea, bmpImage.PixelFormat);
-            return (Image)(bmpCrop);
+            return bmpCrop;
         }
 
         /// <summary>
@@ -174,13 +174,13 @@ namespace MidaRo.QuadaTor
             int destHeight = (int)(sourceHeight * nPercent);
 
             Bitmap b = new Bitmap(destWidth, destHeight);
-            Graphics g = Graphics.FromImage((Image)b);
+            Graphics g = Graphics.FromImage(b);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
             g.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
             g.Dispose();
 
-            return (Image)b;
+            return b;
         }
 
         /// <summary>
@@ -247,13 +247,13 @@ namespace MidaRo.QuadaTor
             if (aBottom == null || aOverlay == null)
             {
                 logger.Warn(CLASS_NAME + ".PlaceOntoImage: Bottom or overlay is null!");
-                return (Texture2D)null;
+                return null;
             }
             // Only the far edges are checked; offsets are expected to be zero or more.
             if (aBottom.Width < aOverlay.Width + aXoff || aBottom.Height < aOverlay.Height + aYoff)
             {
                 logger.Warn(CLASS_NAME + ".PlaceOntoImage: Overlay+offset exceeds bottom!");
-                return (Texture2D)null;
+                return null;
             }
             Rectangle bounds1 = new Rectangle(0, 0, aBottom.Width, aBottom.Height);
             Rectangle bounds2 = new Rectangle(0, 0, aOverlay.Width, aOverlay.Height);
@@ -267,7 +267,7 @@ namespace MidaRo.QuadaTor
                 for (x = 0; x < aOverlay.Width; ++x)
                 {
                     Color pxNew = px2[y * aOverlay.Width + x];
-                    if (pxNew.A != (byte)0)
+                    if (pxNew.A != 0)
                     {
                         px1[(y + aYoff) * aBottom.Width + (x + aXoff)] = pxNew;
                     }
@@ -323,7 +323,7 @@ namespace MidaRo.QuadaTor
         public static void DrawAngledLine(SpriteBatch aSpriteBatch, Color aColor, int aX, int aY, int aLen, float aRotation)
         {
             Texture2D tx = WhitePixel(aSpriteBatch.GraphicsDevice);
-            aSpriteBatch.Draw(tx, new Rectangle((int)aX, (int)aY, (int)aLen, (int)1), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
+            aSpriteBatch.Draw(tx, new Rectangle(aX, aY, aLen, 1), new Rectangle?(), aColor, aRotation, new Vector2(0.0f, 0.0f), SpriteEffects.None, 0.0f);
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace MidaRo.QuadaTor
         /// </summary>
         public static void DrawAngledTexture(SpriteBatch aSpriteBatch, Texture2D aTexture, int aX, int aY, int aWidth, int aHeight, float aRotation)
         {
-            aSpriteBatch.Draw(aTexture, new Rectangle(aX, aY, aWidth, aHeight), new Rectangle?(), Color.White, aRotation, new Vector2((float)(aTexture.Width/2), (float)(aTexture.Height/2)), SpriteEffects.None, 0.0f);
+            aSpriteBatch.Draw(aTexture, new Rectangle(aX, aY, aWidth, aHeight), new Rectangle?(), Color.White, aRotation, new Vector2(aTexture.Width/2, aTexture.Height/2), SpriteEffects.None, 0.0f);
         }
 
         /// <summary>

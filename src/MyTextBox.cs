@@ -204,7 +204,7 @@ namespace MidaRo.QuadaTor {
             Vector2 lMeasure = mFont.MeasureString(lSample);
             // Text begins 5 pixels in from the left edge and is centered vertically inside the
             // box.
-            mTextLoc = new Vector2((int)(mScreenArea.X + 5), mScreenArea.Y + ((mScreenArea.Height - lMeasure.Y) / 2));
+            mTextLoc = new Vector2(mScreenArea.X + 5, mScreenArea.Y + ((mScreenArea.Height - lMeasure.Y) / 2));
             if (mText.Length < 1) { // No chars in the string
                 // An empty text leaves mTextAreas null, and IndexOfMouse checks for that.
                 mTextAreas = null; return;
