@@ -133,8 +133,8 @@ namespace MidaRo.QuadaTor
     {
       for (int i = 0; i < mTheList.Count; i++)
       {
-        SpriteSheetItem hli = mTheList[i];
-        if (hli.Name == aName)
+        SpriteSheetItem item = mTheList[i];
+        if (item.Name == aName)
         {
           return i;
         }
@@ -147,10 +147,10 @@ namespace MidaRo.QuadaTor
     {
       for (int i = 0; i < mTheList.Count; i++)
       {
-        SpriteSheetItem hli = mTheList[i];
-        if (hli.Name == aName)
+        SpriteSheetItem item = mTheList[i];
+        if (item.Name == aName)
         {
-          return hli;
+          return item;
         }
       }
       return null; // didn't find any
@@ -205,8 +205,8 @@ namespace MidaRo.QuadaTor
         ", item count=" + mTheList.Count<SpriteSheetItem>() + ":");
       for (int i = 0; i < mTheList.Count<SpriteSheetItem>(); i++)
       {
-        SpriteSheetItem hli = mTheList[i];
-        hli.Logit(indent + "[" + i + "]:", lvl);
+        SpriteSheetItem item = mTheList[i];
+        item.Logit(indent + "[" + i + "]:", lvl);
       }
       logger.Log(lvl, indent + "End of SpriteSheetList\r\n");
     }
@@ -218,8 +218,8 @@ namespace MidaRo.QuadaTor
         ", item count=" + mTheList.Count<SpriteSheetItem>() + ":");
       for (int i = 0; i < mTheList.Count<SpriteSheetItem>(); i++)
       {
-        SpriteSheetItem hli = mTheList[i];
-        hli.LogitL(indent + "[" + i + "]:", lvl);
+        SpriteSheetItem item = mTheList[i];
+        item.LogitL(indent + "[" + i + "]:", lvl);
       }
       logger.Log(lvl, indent + "End of SpriteSheetList\r\n");
     }
@@ -330,62 +330,62 @@ namespace MidaRo.QuadaTor
     public static bool Tester()
     {
       // A SpriteSheetItem
-      SpriteSheetItem hli1 = new SpriteSheetItem();
-      logger.Info(CLASS_NAME + ".Tester:2: empty ui1='" + hli1.ToString() + "'");
+      SpriteSheetItem item1 = new SpriteSheetItem();
+      logger.Info(CLASS_NAME + ".Tester:2: empty ui1='" + item1.ToString() + "'");
       // A second SpriteSheetItem
-      SpriteSheetItem hli2 = new SpriteSheetItem("name2", new Rectangle(1, 1, 100, 100));
-      hli2.Logit(CLASS_NAME + ".Tester:3: gi2:", LogLevel.Info);
+      SpriteSheetItem item2 = new SpriteSheetItem("name2", new Rectangle(1, 1, 100, 100));
+      item2.Logit(CLASS_NAME + ".Tester:3: gi2:", LogLevel.Info);
       // copy constructor
-      hli1 = new SpriteSheetItem(hli2);
-      hli1.Name = "SpriteSheetItem 1"; // overwrite name from gi2
-      hli1.LogitL(CLASS_NAME + ".Tester:3.5: gi1:", LogLevel.Info);
+      item1 = new SpriteSheetItem(item2);
+      item1.Name = "SpriteSheetItem 1"; // overwrite name from item2
+      item1.LogitL(CLASS_NAME + ".Tester:3.5: gi1:", LogLevel.Info);
       // A third SpriteSheetItem
-      SpriteSheetItem hli3 = new SpriteSheetItem("SpriteSheetItem 3", new Rectangle(200, 200, 100, 100));
-      hli3.LogitL(CLASS_NAME + ".Tester:3.7: ui3:", LogLevel.Info);
+      SpriteSheetItem item3 = new SpriteSheetItem("SpriteSheetItem 3", new Rectangle(200, 200, 100, 100));
+      item3.LogitL(CLASS_NAME + ".Tester:3.7: ui3:", LogLevel.Info);
       // A SpriteSheetList with one Item
-      SpriteSheetList hl1 = new SpriteSheetList("File1");
-      hl1.AddItem(hli1);
-      hl1.Logit("  ", CLASS_NAME + ".Tester:4: 1 item list:", LogLevel.Info);
+      SpriteSheetList list1 = new SpriteSheetList("File1");
+      list1.AddItem(item1);
+      list1.Logit("  ", CLASS_NAME + ".Tester:4: 1 item list:", LogLevel.Info);
       // copy ctor for SpriteSheetList
-      SpriteSheetList hl2 = new SpriteSheetList(hl1);
-      // Renaming hl2 leaves hl1 unchanged because the copy constructor made a separate list.
-      hl2.FileName = "File2";
-      hl2.AddItem(hli2);
-      hl2.AddItem(hli3);
-      logger.Info(CLASS_NAME + ".Tester:4.5: 3 item list='" + hl2.ToString());
+      SpriteSheetList list2 = new SpriteSheetList(list1);
+      // Renaming list2 leaves list1 unchanged because the copy constructor made a separate list.
+      list2.FileName = "File2";
+      list2.AddItem(item2);
+      list2.AddItem(item3);
+      logger.Info(CLASS_NAME + ".Tester:4.5: 3 item list='" + list2.ToString());
       // find "SpriteSheetItem 1"
-      int found = hl2.FindName("SpriteSheetItem 1");
+      int found = list2.FindName("SpriteSheetItem 1");
       if (found < 0)
       {
         logger.Info(CLASS_NAME + ".Tester: FindName(2) failed, returning false");
         return false;
       }
-      int notFound = hl2.FindName("SpriteSheetItem 10");
+      int notFound = list2.FindName("SpriteSheetItem 10");
       if (notFound >= 0)
       {
         logger.Info(CLASS_NAME + ".Tester: FindName(10) succeeded, returning false");
         return false;
       }
       // remove item #1
-      bool worked = hl2.RemoveAt(found);
+      bool worked = list2.RemoveAt(found);
       if (!worked)
       {
         logger.Warn(CLASS_NAME + ".Tester: gl2.RemoveAt(" + found + ") failed, returning false");
         return false;
       }
-      hl2.LogitL("  ", CLASS_NAME + ".Tester:5: After remove, gl2:", LogLevel.Info);
-      if (false == hl2.WriteFile("sheetlist.xml"))
+      list2.LogitL("  ", CLASS_NAME + ".Tester:5: After remove, gl2:", LogLevel.Info);
+      if (false == list2.WriteFile("sheetlist.xml"))
       {
         logger.Error(CLASS_NAME + ".Tester: gl2.WriteFile(sheetlist.xml) failed, returning false");
         return false;
       }
-      // This reads back into hl1 and replaces its single item with the two items left in hl2.
-      if (false == hl1.ReadFile("sheetlist.xml"))
+      // This reads back into list1 and replaces its single item with the two items left in list2.
+      if (false == list1.ReadFile("sheetlist.xml"))
       {
         logger.Error(CLASS_NAME + ".Tester: gl1.ReadFile(sheetlist.xml) failed, returning false");
         return false;
       }
-      hl1.LogitL("  ", CLASS_NAME + ".Tester:6: After ReadFile, gl1:", LogLevel.Info);
+      list1.LogitL("  ", CLASS_NAME + ".Tester:6: After ReadFile, gl1:", LogLevel.Info);
       return true;
     }
     //------------------------------------------------------------------------
@@ -398,20 +398,20 @@ namespace MidaRo.QuadaTor
       {
         return false;
       }
-      SpriteSheetList zslon = null;
+      SpriteSheetList sheetList = null;
       // Only files whose names end in "strip.xml" are loaded, and subdirectories are not searched.
       String[] files = System.IO.Directory.GetFiles(aDir, "*strip.xml", SearchOption.TopDirectoryOnly);
       foreach (String sfilename in files)
       {
-        zslon = new SpriteSheetList();
+        sheetList = new SpriteSheetList();
         // A file that fails to load is logged and skipped, and does not stop the loop.
-        if (!zslon.ReadFile(sfilename))
+        if (!sheetList.ReadFile(sfilename))
         {
           logger.Error("LoadFromDirectory: Failed to load '" + sfilename + "', skipping");
         }
         else
         {
-          aList.Add(zslon);
+          aList.Add(sheetList);
         }
       }
       // Returns false when nothing loaded, even if the directory exists.
@@ -427,13 +427,13 @@ namespace MidaRo.QuadaTor
     {
       // Matches on the base name only, ignoring directory, extension and case. For example,
       // "a/Hero.xml" matches a FileName of "hero.png". Only the first match is returned.
-      String uuBaseName = Path.GetFileNameWithoutExtension(aBaseName).ToLower();
-      foreach (SpriteSheetList zsl2 in aList)
+      String baseName = Path.GetFileNameWithoutExtension(aBaseName).ToLower();
+      foreach (SpriteSheetList sheetList in aList)
       {
-        String tempName = Path.GetFileNameWithoutExtension(zsl2.FileName).ToLower();
-        if (uuBaseName == tempName)
+        String tempName = Path.GetFileNameWithoutExtension(sheetList.FileName).ToLower();
+        if (baseName == tempName)
         {
-          return zsl2;
+          return sheetList;
         }
       }
       return null;
@@ -454,8 +454,8 @@ namespace MidaRo.QuadaTor
       logger.Log(aLevel, aHeader + " List has " + aList.Count + "items:");
       for (int i = 0; i < aList.Count; i++)
       {
-        SpriteSheetList zsl = aList[i];
-        logger.Log(aLevel, "[" + i + "]:" + zsl.ToShortString());
+        SpriteSheetList sheetList = aList[i];
+        logger.Log(aLevel, "[" + i + "]:" + sheetList.ToShortString());
       }
     }
   } // end of public class SpriteSheetList

@@ -156,9 +156,9 @@ namespace MidaRo.QuadaTor
 			else
 				logger.Log (lvl, indent + hdr + " TextureList: item count=" + mTheList.Count() + ":");
 			
-			for (int recur = 0; recur < mTheList.Count (); recur++)
+			for (int ii = 0; ii < mTheList.Count (); ii++)
 				{
-				mTheList [recur].LogitL (indent + "  ", "[" + recur + "]:", lvl);
+				mTheList [ii].LogitL (indent + "  ", "[" + ii + "]:", lvl);
 				}
 
 			logger.Log (lvl, indent + "End of TextureList");
@@ -585,19 +585,17 @@ namespace MidaRo.QuadaTor
 		public static int SquareDistance (int aFRow, int aFCol, int aTRow, int aTCol)
 			{
 			// rows apart, cols apart
-			int colCount = Math.Abs (aFRow - aTRow);
-			// The local names are swapped: colCount holds the row difference and rowCount the
-			// column difference. The larger of the two is returned either way.
-			int rowCount = Math.Abs (aFCol - aTCol);
+			int rowCount = Math.Abs (aFRow - aTRow);
+			int colCount = Math.Abs (aFCol - aTCol);
 
 			// use the higher of the two
 			int sqDist;
 			// This is the Chebyshev distance, so diagonal steps count as 1. For example (0,0) to
 			// (3,5) gives 5.
-			if (colCount > rowCount)
-				sqDist = colCount;
-			else
+			if (rowCount > colCount)
 				sqDist = rowCount;
+			else
+				sqDist = colCount;
 
 			return sqDist;
 			}  // end SquareDistance
