@@ -226,13 +226,8 @@ namespace MidaRo.QuadaTor
                 xmlserializer.Serialize( xmlwriter, this );          
 
            
-                // This reads the same MemoryStream back from the writer, so the cast holds. The
-                // encoding above has no UTF-8 preamble, so no byte-order mark is written.
-                xmlStream             = (MemoryStream) xmlwriter.BaseStream;
-
-                String utfStr = UTF8ByteArrayToString( xmlStream.ToArray() );
-            
-                return utfStr;
+                // The encoding above has no UTF-8 preamble, so no byte-order mark is written.
+                return UTF8ByteArrayToString( xmlStream.ToArray() );
             }
 	        catch (Exception e)
 	        {

@@ -244,9 +244,7 @@ namespace MidaRo.QuadaTor
         xs.Serialize(newWriter, this);
         // The writer is not flushed before the buffer is read, so any output still buffered inside
         // it would be missing from the result.
-        m = (System.IO.MemoryStream)newWriter.BaseStream;
-        String ret = UTF8ByteArrayToString(m.ToArray());
-        return ret;
+        return UTF8ByteArrayToString(m.ToArray());
       }
       catch (Exception e)
       {

@@ -180,9 +180,7 @@ namespace MidaRo.QuadaTor
 				xs.Serialize (xmlTextWriter, this);
 				// The writer is not flushed or closed before the buffer is read. The result
 				// depends on the serializer having pushed all output to the stream.
-				memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
-				string xmlizedString = UTF8ByteArrayToString (memoryStream.ToArray ());
-				return xmlizedString;
+				return UTF8ByteArrayToString (memoryStream.ToArray ());
 
 				} catch (Exception e)
 				{
