@@ -376,9 +376,9 @@ namespace MidaRo.QuadaTor {
             try {
                 // XmlSerializer writes only public read/write members and needs the public
                 // parameterless constructor, which calls Reset.
-                XmlSerializer writer = new XmlSerializer(typeof(GmMultiSprite)); ;
+                XmlSerializer serializer = new XmlSerializer(typeof(GmMultiSprite));
                 System.IO.StringWriter swriter = new System.IO.StringWriter();
-                writer.Serialize(swriter, this);
+                serializer.Serialize(swriter, this);
                 return (swriter.ToString());
             }
             catch (Exception ex) {
@@ -397,8 +397,8 @@ namespace MidaRo.QuadaTor {
             // Null or empty input returns null rather than throwing.
             if (xml != null && xml.Length > 0) {
                 try {
-                    XmlSerializer writer = new XmlSerializer(typeof(GmMultiSprite)); ;
-                    obj = (GmMultiSprite)writer.Deserialize(new StringReader(xml));
+                    XmlSerializer serializer = new XmlSerializer(typeof(GmMultiSprite));
+                    obj = (GmMultiSprite)serializer.Deserialize(new StringReader(xml));
                 }
                 catch (Exception ex) {
                     logger.Error("GmMultiSprite.FromXML: Got exception '" + ex + "'");
@@ -468,7 +468,7 @@ namespace MidaRo.QuadaTor {
         /// <summary>
         /// Do not draw areas outside the aClippingRegion. We will change aSourceRectangle and aScreenRectagle to always be inside 
         /// aClippingRegion.
-        /// We will assume aClippingRegion is on intSpriteSheetList already. Check that before we are called.
+        /// We will assume aClippingRegion is on screen already. Check that before we are called.
         /// </summary>
         /// <param name="aSpriteBatch"></param>
         /// <param name="aClipRegion"></param>
